@@ -75,7 +75,7 @@ public class MenuScene {
 		Engine.Frame ();
 	}
 
-	string Sprite (string button) {
+	public string Sprite (string button) {
 		return Button (button).GetComponent<SpriteRenderer> ().sprite?.name;
 	}
 

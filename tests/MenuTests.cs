@@ -38,10 +38,6 @@ public class MenuTests {
 		return output.ToString ();
 	}
 
-	static string Sprite (MenuScene scene, string button) {
-		return scene.Button (button).GetComponent<SpriteRenderer> ().sprite.name;
-	}
-
 	static string Log (MenuScene scene) {
 		return scene.menu.logText.GetComponent<TextMesh> ().text;
 	}
@@ -56,7 +52,7 @@ public class MenuTests {
 		Assert.Equal (4.7f, corner.y, 4);
 		Assert.Equal (corner.x, scene.menu.cornerBg.transform.position.x);
 		Assert.Equal (6 / 7.2f, scene.menu.homeBg.transform.localScale.x, 4);
-		Assert.Equal (new[] { "oldStyleOn", "hdStyleOff", "musicOn", "soundOn" }, new[] { "old", "hd", "music", "sound" }.Select (b => Sprite (scene, b)));
+		Assert.Equal (new[] { "oldStyleOn", "hdStyleOff", "musicOn", "soundOn" }, new[] { "old", "hd", "music", "sound" }.Select (scene.Sprite));
 	}
 
 	[Fact]
@@ -67,10 +63,10 @@ public class MenuTests {
 			scene.Run (styles [type]);
 			Assert.Equal ("Mode: " + names [type] + " Type", Log (scene));
 			for (int i = 0; i < 4; i++)
-				Assert.EndsWith (i == type ? "On" : "Off", Sprite (scene, styles [i]));
+				Assert.EndsWith (i == type ? "On" : "Off", scene.Sprite (styles [i]));
 			scene = Launch ();
 			Assert.Equal (type, Settings.type);
-			Assert.EndsWith ("On", Sprite (scene, styles [type]));
+			Assert.EndsWith ("On", scene.Sprite (styles [type]));
 		}
 	}
 
@@ -79,9 +75,9 @@ public class MenuTests {
 		MenuScene scene = Launch (true);
 		scene.Run ("music");
 		scene.Run ("sound");
-		Assert.Equal ((false, false, "musicOff", "soundOff"), (Settings.music, Settings.sound, Sprite (scene, "music"), Sprite (scene, "sound")));
+		Assert.Equal ((false, false, "musicOff", "soundOff"), (Settings.music, Settings.sound, scene.Sprite ("music"), scene.Sprite ("sound")));
 		scene = Launch ();
-		Assert.Equal ((false, false, "musicOff", "soundOff"), (Settings.music, Settings.sound, Sprite (scene, "music"), Sprite (scene, "sound")));
+		Assert.Equal ((false, false, "musicOff", "soundOff"), (Settings.music, Settings.sound, scene.Sprite ("music"), scene.Sprite ("sound")));
 		AudioSource click = scene.menu.GetComponent<AudioSource> ();
 		click.Stop ();
 		scene.Run ("old");
