@@ -113,6 +113,7 @@ public class MenuController : MonoBehaviour {
 				Settings.playSound (buttonClick);
 				guideLayer.SetActive (false);
 			} else {
+				selectedObj = null;
 				Vector3 mousePos = Camera.main.ScreenToWorldPoint (Input.mousePosition);
 				RaycastHit2D[] hits = Physics2D.RaycastAll (mousePos, Vector2.zero);
 				foreach (RaycastHit2D hit in hits) {
@@ -449,6 +450,8 @@ public class MenuController : MonoBehaviour {
 				LocalStorage.instance["user_id"] = user_id;
 				logText.GetComponent<TextMesh>().text = "Login OK! Session=" + session + "; user_id=" + user_id;
 			}
+		} else {
+			logText.GetComponent<TextMesh>().text = "Login Failed!";
 		}
 	}
 
@@ -465,11 +468,12 @@ public class MenuController : MonoBehaviour {
 			timer +=Time.deltaTime;
 			yield return null;
 		}
-		if(failed) {
-			www.Dispose();
-		} else if(string.IsNullOrEmpty(www.error)) {
+		if(!failed && string.IsNullOrEmpty(www.error)) {
 			callback(www.text);
+		} else {
+			callback(null);
 		}
+		www.Dispose();
 	}
 
 	public JSONNode ProcessDataFromServer(string data) {

@@ -3,7 +3,7 @@ using System;
 
 [Serializable]
 public class Settings {
-	public const string GAME_SERVER = "http://gameserver.example:8082";
+	public const string GAME_SERVER = "https://gameserver.example:8082";
 	
 	public static bool music = true;
 	public static bool sound = true;

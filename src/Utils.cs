@@ -65,7 +65,8 @@ public class Utils {
 		if (!PlayerPrefs.HasKey (key))
 			return null;
 		string strValue = PlayerPrefs.GetString (key);
-		string[] data = strValue.Split (new string[] { "__" }, System.StringSplitOptions.None);
+		int split = strValue.LastIndexOf ("__", StringComparison.Ordinal);
+		string[] data = split < 0 ? new string[0] : new string[] { strValue.Substring (0, split), strValue.Substring (split + 2) };
 		if (data.Length != 2)
 			return null;
 		string unMd5 = string.Empty + data [0] + "@" + data [0] + "!" + LOCAL_KEY; 

@@ -333,7 +333,7 @@ namespace UnityEngine {
 		}
 	}
 
-	// A real HTTP GET, through HttpClient and so through the proxy that HTTP_PROXY names.
+	// A real HTTP GET, through HttpClient and so through the proxy that HTTP_PROXY or HTTPS_PROXY names.
 	public class WWW : IDisposable {
 		static HttpClient client = new HttpClient ();
 		CancellationTokenSource cancel = new CancellationTokenSource ();

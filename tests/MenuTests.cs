@@ -143,12 +143,17 @@ public class MenuTests {
 		Assert.Contains ("FB.Feed", Output (() => scene.Run ("connectfb")));
 	}
 
+	// The trusted certificates are read by OpenSSL, which sees only the native environment.
+	[System.Runtime.InteropServices.DllImport ("libc")]
+	static extern int setenv (string name, string value, int overwrite);
+
 	[Fact]
 	public async System.Threading.Tasks.Task LoginServerKeepsTheSessionOrFails () {
+		setenv ("SSL_CERT_FILE", GameServer.CertificateFile, 1);
 		var server = GameServer.Create (new[] { "--urls", "http://127.0.0.1:0" });
 		await server.StartAsync ();
 		try {
-			Environment.SetEnvironmentVariable ("HTTP_PROXY", server.Urls.First ());
+			Environment.SetEnvironmentVariable ("HTTPS_PROXY", server.Urls.First ().Replace ("https:", "http:"));
 			MenuScene scene = Launch (true);
 			scene.Run ("login bob token");
 			string session = LocalStorage.instance ["session"];

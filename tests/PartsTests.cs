@@ -10,6 +10,8 @@ public class PartsTests {
 		Utils.LocalSaveInt ("coins", 42);
 		Utils.LocalSaveString ("name", "bob");
 		Assert.Equal ((42, "bob"), (Utils.LocalGetInt ("coins"), Utils.LocalGetString ("name")));
+		Utils.LocalSaveString ("pair", "x__y_");
+		Assert.Equal ("x__y_", Utils.LocalGetString ("pair"));
 		PlayerPrefs.SetString ("coins", PlayerPrefs.GetString ("coins").Replace ("42", "99"));
 		PlayerPrefs.SetString ("name", "bob");
 		Assert.Equal ((0, null), (Utils.LocalGetInt ("coins"), Utils.LocalGetString ("name")));
