@@ -177,13 +177,12 @@ public class MenuController : MonoBehaviour {
 				}
 			}
 		}
-		return;
 	}
 
 	void OnOldStyleClick() {
 		Settings.playSound (buttonClick);
 		Settings.type = Settings.OLD_TYPE;
-		logText.GetComponent<TextMesh>().text = "Mode: Old Type";;
+		logText.GetComponent<TextMesh>().text = "Mode: Old Type";
 		UpdateAllStyleIcons ();
 		LocalStorage.type = Settings.OLD_TYPE;
 		LocalStorage.Save ();
@@ -192,7 +191,7 @@ public class MenuController : MonoBehaviour {
 	void OnHDStyleClick() {
 		Settings.playSound (buttonClick);
 		Settings.type = Settings.HD_TYPE;
-		logText.GetComponent<TextMesh>().text = "Mode: HD Type";;
+		logText.GetComponent<TextMesh>().text = "Mode: HD Type";
 		UpdateAllStyleIcons ();
 		LocalStorage.type = Settings.HD_TYPE;
 		LocalStorage.Save ();
@@ -201,7 +200,7 @@ public class MenuController : MonoBehaviour {
 	void OnFruitStyleClick() {
 		Settings.playSound (buttonClick);
 		Settings.type = Settings.FRUIT_TYPE;
-		logText.GetComponent<TextMesh>().text = "Mode: Fruit Type";;
+		logText.GetComponent<TextMesh>().text = "Mode: Fruit Type";
 		UpdateAllStyleIcons ();
 		LocalStorage.type = Settings.FRUIT_TYPE;
 		LocalStorage.Save ();
@@ -210,7 +209,7 @@ public class MenuController : MonoBehaviour {
 	void OnShitStyleClick() {
 		Settings.playSound (buttonClick);
 		Settings.type = Settings.SHIT_TYPE;
-		logText.GetComponent<TextMesh>().text = "Mode: Shit Type";;
+		logText.GetComponent<TextMesh>().text = "Mode: Shit Type";
 		UpdateAllStyleIcons ();
 		LocalStorage.type = Settings.SHIT_TYPE;
 		LocalStorage.Save ();
