@@ -232,7 +232,7 @@ public class MenuController : MonoBehaviour {
 	public void OnClassicClick() {
 		Settings.playSound (buttonClick);
 		Settings.mode = Settings.CLASSIC_MODE;
-		Application.LoadLevel (1);
+		Application.LoadLevel (Settings.GAME_CLASSIC);
 	}
 	
 	public void OnFbConnectClick() {
@@ -249,7 +249,7 @@ public class MenuController : MonoBehaviour {
 	void OnMarathonClick() {
 		Settings.playSound (buttonClick);
 		Settings.mode = Settings.MARATHON_MODE;
-		Application.LoadLevel (2);
+		Application.LoadLevel (Settings.GAME_MARATHON);
 	}
 
 	void OnMusicClick() {
@@ -432,7 +432,7 @@ public class MenuController : MonoBehaviour {
 	#region Login API
 	public void LoginServer(string userId, string accessToken) {
 		string key = Utils.GetSecretKey (userId, accessToken);
-		string url = Settings.GAME_SERVER + "/login" + "?secret=" + key + "&user_id=" + userId + "&access_token=" + accessToken;
+		string url = Settings.LOGIN_URL + "?secret=" + key + "&user_id=" + userId + "&access_token=" + accessToken;
 		StartCoroutine (SendHttpRequest (url, LoginServerCallback));
 	}
 
