@@ -9,11 +9,7 @@ public class StStorageLocal {
 	}
 	
 	public static String get(String key) {
-		String ret = PlayerPrefs.GetString(key);
-		if( !String.IsNullOrEmpty(ret) ) {
-			return ret;
-		}
-		return ret;
+		return PlayerPrefs.GetString(key);
 	}
 	public static bool exist(String key) {
 		return PlayerPrefs.HasKey(key);
